@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class ItselfKeyMonitor : MonoBehaviour {
+
+	void Start(){
+		DontDestroyOnLoad (this);
+	}
+
+	// Update is called once per frame
+	void Update () {
+		if (!LockScreen.getInstance ().isLocking ()) {
+			if (Input.GetKeyDown (KeyCode.Escape) || Input.GetKeyDown (KeyCode.A)) {
+				keyMonitor.getInstance ().receiverKeyCode (KeyCode.Escape);
+			}
+		}
+	}
+}
