@@ -95,7 +95,8 @@ static class Program
     static void Show(GameObject go)
     {
         if (!go.activeSelf) return;
-        string line = Host.PathOf(go);
+        Vector3 p = go.transform.position;
+        string line = Host.PathOf(go) + " at=" + p.x.ToString("0.##") + "," + p.y.ToString("0.##");
         var text = go.GetComponent<TextMeshPro>();
         if (text != null && text.text.Length > 0) line += " text=\"" + text.text + "\"";
         var sprite = go.GetComponent<tk2dBaseSprite>();

@@ -73,6 +73,7 @@ static class Scene
     static tk2dUIScrollableArea Area(GameObject go, tk2dUIScrollableArea.Axes axes, float visible, float w, float h)
     {
         Box(go, w, h);
+        go.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0.3f);
         go.AddComponent<tk2dUIItem>().registerPressFromChildren = true;
         var area = go.AddComponent<tk2dUIScrollableArea>();
         area.scrollAxes = axes;
@@ -185,6 +186,7 @@ static class Scene
         h.buttonRight = Sprite("buttonRight", home, "button_search", 4.4f, -1f);
         Item(h.buttonRight, home, "onButtonRight");
         h.up = Sprite("up", home, "up", 0, -2.4f);
+        foreach (var front in new[] { h.title, h.buttonLeft, h.buttonRight, h.up }) front.transform.localPosition += new Vector3(0, 0, -2);
         h.buttons = Enumerable.Range(1, 4).Select(i =>
         {
             var b = Sprite("b" + i, h.up, "tab" + i, -4.05f + (i - 1) * 2.7f, 0);

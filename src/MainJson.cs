@@ -126,7 +126,7 @@ public class MainJson{
 		}
 		
 		List<string> list = new List<string> ();
-		int n = 0;
+		int n = reList.Count;
 		
 		foreach (string str in videoList.Keys) {
 			list.Add(str);
