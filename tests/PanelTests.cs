@@ -89,6 +89,7 @@ public class PanelTests
         var s = App.Screens(output);
         string cover = s[0].First(l => l.StartsWith("panelExit(Clone)/cover "));
         Assert.Matches("texture=(src|icon)_v\\d\\d$", cover);
+        Assert.DoesNotContain(s[0], l => l.StartsWith("panelExit(Clone)/image ") || l.StartsWith("panelExit(Clone)/ad "));
         Assert.DoesNotContain(s[1], l => l.StartsWith("panelExit"));
         string id = s[2].First(l => l.StartsWith("panelExit(Clone)/cover ")).Split('_').Last();
         Assert.True(File.Exists(Path.Combine(app.Data, "icon", "icon_" + id + ".png")));

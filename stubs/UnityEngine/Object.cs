@@ -168,8 +168,6 @@ namespace UnityEngine
             return components.Where(c => !c.destroyed).OfType<T>().ToArray();
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         /// <summary>Calls the method of that name on every script of an active object; a
         /// parameterless method ignores the value.</summary>
         public void SendMessage(string methodName, object value = null)
@@ -203,7 +201,6 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
         public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
-        public bool CompareTag(string t) { return gameObject.tag == t; }
     }
 
     public class Behaviour : Component
@@ -242,17 +239,10 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopAllCoroutines()
-        {
-            Host.coroutines.RemoveAll(c => c.owner == this);
-        }
-
         public void Invoke(string methodName, float time)
         {
             Host.invokes.Add((Time.time + time, this, methodName));
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable

@@ -14,7 +14,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 9.6f;
-        public bool orthographic = true;
 
         public static Camera main
         {
