@@ -33,7 +33,9 @@ public class PageTests
     {
         var app = new App();
         app.Catalogue(doc => doc["page1"]["tile"] = "v12_v11_v10");
-        var first = App.Screens(app.Run(App.Start + "show\ndrag home/page1/content/v11 0 50\nwait 3\nshow\n"));
+        string output = app.Run(App.Start + "show\ndrag home/page1/content/v11 0 50\nwait 3\nshow\n");
+        Assert.Empty(App.Plays(output));
+        var first = App.Screens(output);
         string[] tiles = Tiles(first[0], "page1");
         Assert.Equal(new[] { "v12", "v11", "v10" }, tiles.Take(3));
         Assert.Equal(8, tiles.Distinct().Count());
