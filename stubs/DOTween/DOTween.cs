@@ -100,8 +100,8 @@ namespace DG.Tweening
             {
                 if (t.killed || !ReferenceEquals(t.target, target)) continue;
                 n++;
-                if (complete) { t.setter(t.endValue); t.killed = true; t.onComplete?.Invoke(); }
                 t.killed = true;
+                if (complete) { t.setter(t.endValue); t.onComplete?.Invoke(); }
             }
             return n;
         }

@@ -26,8 +26,6 @@ namespace UnityEngine
         float startAt = float.MaxValue;
         bool started;
 
-        public AudioSource() { Host.tickers.Add(Tick); }
-
         public bool isPlaying
         {
             get { return started && clip != null && (loop || Time.time < startAt + clip.length); }
@@ -37,29 +35,31 @@ namespace UnityEngine
 
         public void PlayDelayed(float delay)
         {
+            Host.tickers.Remove(Tick);
             startAt = Time.time + delay;
             started = false;
-            if (delay <= 0) Tick();
+            if (delay <= 0) Tick(); else Host.tickers.Add(Tick);
         }
 
+        /// <summary>Starts the clip once its delay has passed.</summary>
         void Tick()
         {
-            if (destroyed) { Host.tickers.Remove(Tick); return; }
-            if (!started && Time.time >= startAt - 1e-4f && clip != null)
-            {
-                started = true;
-                Console.WriteLine("sound: play " + clip.name + (loop ? " (loop)" : "") + " on " + gameObject.name);
-            }
+            if (Time.time < startAt - 1e-4f) return;
+            Host.tickers.Remove(Tick);
+            if (clip == null) return;
+            started = true;
+            Console.WriteLine("sound: play " + clip.name + (loop ? " (loop)" : "") + " on " + gameObject.name);
         }
 
         public void Stop()
         {
             if (isPlaying) Console.WriteLine("sound: stop " + clip.name);
+            Host.tickers.Remove(Tick);
             started = false;
             startAt = float.MaxValue;
         }
 
-        internal void OnDestroyed() { Stop(); Host.tickers.Remove(Tick); }
+        internal override void OnDestroyed() { Stop(); }
     }
 
     /// <summary>A bundle of named assets.</summary>

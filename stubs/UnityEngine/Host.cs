@@ -24,12 +24,12 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
 
         /// <summary>Marks a hierarchy as an asset (a prefab): out of the scene, no lifecycle.</summary>
-        public static void MakePrefab(GameObject root) { MarkAsset(root, true); }
+        public static void MakePrefab(GameObject root) { MarkAsset(root); }
 
-        internal static void MarkAsset(GameObject go, bool asset)
+        internal static void MarkAsset(GameObject go)
         {
-            go.isAsset = asset;
-            foreach (Transform c in go.transform.children) MarkAsset(c.gameObject, asset);
+            go.isAsset = true;
+            foreach (Transform c in go.transform.children) MarkAsset(c.gameObject);
         }
 
         public static IEnumerable<GameObject> SceneObjects
@@ -171,7 +171,7 @@ namespace UnityEngine
         static void DestroyComponent(Component c)
         {
             if (c is MonoBehaviour mb && mb.awoken) Call(mb, "OnDestroy", null, false);
-            if (c is AudioSource au) au.OnDestroyed();
+            c.OnDestroyed();
             c.destroyed = true;
             c.gameObject.components.Remove(c);
         }

@@ -201,6 +201,8 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
         public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
+        /// <summary>The engine's own clean-up when the component is destroyed.</summary>
+        internal virtual void OnDestroyed() { }
     }
 
     public class Behaviour : Component
@@ -262,12 +264,13 @@ namespace UnityEngine
                 SetParentLocal(value);
                 position = pos;
                 Vector3 ps = value == null ? Vector3.one : value.lossyScale;
-                localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+                localScale = Div(scale, ps);
                 Host.Activate(gameObject);
             }
         }
 
         static float Div(float a, float b) { return b == 0 ? a : a / b; }
+        static Vector3 Div(Vector3 a, Vector3 b) { return new Vector3(Div(a.x, b.x), Div(a.y, b.y), Div(a.z, b.z)); }
 
         public void SetParent(Transform p) { parent = p; }
 
@@ -278,7 +281,7 @@ namespace UnityEngine
             if (p != null)
             {
                 p.children.Add(this);
-                if (p.gameObject.isAsset) Host.MarkAsset(gameObject, true);
+                if (p.gameObject.isAsset) Host.MarkAsset(gameObject);
             }
         }
 
@@ -293,8 +296,7 @@ namespace UnityEngine
             set
             {
                 if (parentField == null) { localPosition = value; return; }
-                Vector3 d = value - parentField.position, s = parentField.lossyScale;
-                localPosition = new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
+                localPosition = Div(value - parentField.position, parentField.lossyScale);
             }
         }
 

@@ -67,7 +67,7 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key, int defaultValue = 0)
         {
-            return Prefs.TryGetValue(key, out object v) && v is long l ? (int)l : Prefs.TryGetValue(key, out v) && v is int i ? i : defaultValue;
+            return Prefs.TryGetValue(key, out object v) && v is long l ? (int)l : defaultValue;
         }
         public static void SetInt(string key, int value) { Set(key, (long)value); }
     }
