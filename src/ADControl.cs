@@ -256,7 +256,7 @@ public class ADControl
             {
                 bannerCallBack(ADSTATE.ABANDON, 0);
             }
-            bannerCallBack += bd;
+            bannerCallBack = bd;
         }
         else
         {
@@ -307,7 +307,7 @@ public class ADControl
             {
                 bannerCallBack(ADSTATE.ABANDON, 0);
             }
-            bannerCallBack += bd;
+            bannerCallBack = bd;
         }
         else
         {
@@ -510,7 +510,7 @@ public class ADControl
             {
                 nativeCallBack(ADSTATE.ABANDON, null);
             }
-            nativeCallBack += nd;
+            nativeCallBack = nd;
         }
         else
         {
@@ -1223,7 +1223,7 @@ public class ADControl
             {
                 nativeCallBackInter(ADSTATE.ABANDON, null, string.Empty);
             }
-            nativeCallBackInter += nd;
+            nativeCallBackInter = nd;
         }
         else
         {

@@ -125,7 +125,7 @@ public class AndroidControl
     /// </summary>
     static public string SafeCall_Return(string method, params object[] args)
     {
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
+        if (Application.platform == RuntimePlatform.Android)
         {
             AndroidJavaObject aj = new AndroidJavaObject(Application.identifier + ".Control");
             return aj.Call<string>(method, args);
@@ -146,7 +146,7 @@ public class AndroidControl
     /// </summary>
     static public void SafeCall(string method, params object[] args)
     {
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
+        if (Application.platform == RuntimePlatform.Android)
         {
             AndroidJavaObject aj = new AndroidJavaObject(Application.identifier + ".Control");
             aj.Call(method, args);
@@ -154,7 +154,7 @@ public class AndroidControl
     }
     static public bool SafeCall_Return_Bool(string method, params object[] args)
     {
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
+        if (Application.platform == RuntimePlatform.Android)
         {
             AndroidJavaObject aj = new AndroidJavaObject(Application.identifier + ".Control");
             return aj.Call<bool>(method, args);

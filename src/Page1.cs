@@ -41,6 +41,11 @@ public class Page1 : MonoBehaviour
 
 		}
 
+		private void OnDestroy ()
+		{
+				MainJson.getInstance ().Callback -= new MainJson.callback (onJsonCallBack);
+		}
+
 		private void clearData (bool unloadUnusedAssets)
 		{
 				GetComponent<tk2dUIScrollableArea> ().ContentLength = 0;
@@ -190,10 +195,9 @@ public class Page1 : MonoBehaviour
 
 		public void OnFingerDown (tk2dUIItem finger)
 		{
-				// Each new touch clears the scroll and loading flags; a tile tap is honoured only
-				// if no scroll happened since the finger went down.
+				// Each new touch clears the scroll flag; a tile tap is honoured only if no scroll
+				// happened since the finger went down. The loading flag is cleared when a load ends.
 				isScroll = false;
-				isLoading = false;
 		}
 
 		public void OnFingerUp (tk2dUIItem finger)

@@ -31,11 +31,20 @@ public class Page2 : MonoBehaviour
         GetComponent<tk2dUIScrollableArea>().VisibleAreaLength /= UIadaptation.ScreenScale_Base9_16;
         MainJson.getInstance().Callback += onJsonCallBack;
         MainJson.getInstance().GetJson();
-        // These handlers are never removed in the code shown.
+        // These handlers are removed in OnDestroy.
         Lean.Touch.LeanTouch.OnGesture += OnGesture;
         Lean.Touch.LeanTouch.OnFingerDown += OnFingerDown;
         Lean.Touch.LeanTouch.OnFingerUp += OnFingerUp;
         ADControl.getInstance().showNativeDelegateInter(onInterNativeCallBack, false);
+    }
+
+    private void OnDestroy()
+    {
+        MainJson.getInstance().Callback -= onJsonCallBack;
+        Lean.Touch.LeanTouch.OnGesture -= OnGesture;
+        Lean.Touch.LeanTouch.OnFingerDown -= OnFingerDown;
+        Lean.Touch.LeanTouch.OnFingerUp -= OnFingerUp;
+        ADControl.getInstance().closeNativeDelegateInter(onInterNativeCallBack);
     }
 
     private void clearData()
@@ -153,8 +162,12 @@ public class Page2 : MonoBehaviour
                     }
                 }
                 // The page content length fits n rows of 4.8 plus n + 2 paddings of 0.2. With 3
-                // categories this is 3 * 4.8 + 5 * 0.2 = 15.4. The ad row is left out here; it is
-                // added when ads are shown.
+                // categories this is 3 * 4.8 + 5 * 0.2 = 15.4. An ad row still shown counts as
+                // one more row.
+                if (adClass.activeSelf)
+                {
+                    n++;
+                }
                 GetComponent<tk2dUIScrollableArea>().ContentLength = (n * height) + ((n + 2) * paddingHeight);
             }
         }
@@ -174,6 +187,7 @@ public class Page2 : MonoBehaviour
         adClass.SetActive(false);
 
         adClass.GetComponent<tk2dUIScrollableArea>().OnScroll += onScroll;
+        adClass.GetComponent<tk2dUIItem>().OnDownUIItem += onDownClass;
     }
 
     private void onInterNativeCallBack(ADSTATE ads, List<NativeInfoBlock> nibs, string adTimeStamp)
@@ -215,8 +229,8 @@ public class Page2 : MonoBehaviour
                 }
                 if (nibs.Count >= 2)
                 {
-                    // This handler is added on every SHOW with a new timestamp, and clearData
-                    // removes it only once.
+                    // Removed first so that SHOWs with new timestamps do not add it twice.
+                    adClass.GetComponent<tk2dUIScrollableArea>().OnScrollRunning -= onScrollRunningAD;
                     adClass.GetComponent<tk2dUIScrollableArea>().OnScrollRunning += onScrollRunningAD;
                     // The ad row uses the same length formula as a category row, but snapping
                     // starts at 2 tiles rather than 3. With exactly 2 tiles this gives 4.41 + 0 *

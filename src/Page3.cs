@@ -32,6 +32,11 @@ public class Page3 : MonoBehaviour {
 		ADControl.getInstance ().FavouriteCallBack += onChangeFavourite;
 	}
 
+	void OnDestroy () {
+		MainJson.getInstance ().Callback -= onJsonCallBack;
+		ADControl.getInstance ().FavouriteCallBack -= onChangeFavourite;
+	}
+
 	private void clearData(){
 		GetComponent<tk2dUIScrollableArea> ().ContentLength = 0;
 
@@ -204,7 +209,7 @@ public class Page3 : MonoBehaviour {
 
 				GetComponent<tk2dUIScrollableArea> ().ContentLength = (listTile.Count / 2 + listTile.Count % 2) * y + (listTile.Count / 2 + listTile.Count % 2 + 2) * scaleY;
 			} else {
-				item.transform.parent.Find ("title").GetComponent<TextMeshPro> ().color = Color.white;
+				onButtonDel (buttonDelete.GetComponent<tk2dUIItem> ());
 				down.SetActive (false);
 				down2.SetActive (true);
 			}

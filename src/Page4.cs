@@ -32,6 +32,12 @@ public class Page4 : MonoBehaviour {
 		ADControl.getInstance ().DownloadsuccessCallBack += onChangeDownloadsuccess;
 	}
 
+	void OnDestroy () {
+		MainJson.getInstance ().Callback -= onJsonCallBack;
+		ADControl.getInstance ().DownloadshowCallBack -= onChangeDownloadshow;
+		ADControl.getInstance ().DownloadsuccessCallBack -= onChangeDownloadsuccess;
+	}
+
 	private void clearData(){
 		GetComponent<tk2dUIScrollableArea> ().ContentLength = 0;
 
@@ -194,7 +200,7 @@ public class Page4 : MonoBehaviour {
 
 				GetComponent<tk2dUIScrollableArea> ().ContentLength = (listTile.Count / 2 + listTile.Count % 2) * y + (listTile.Count / 2 + listTile.Count % 2 + 2) * scaleY;
 			} else {
-				item.transform.parent.Find ("title").GetComponent<TextMeshPro> ().color = Color.white;
+				onButtonDel (buttonDelete.GetComponent<tk2dUIItem> ());
 				down.SetActive (false);
 				down2.SetActive (true);
 			}

@@ -70,6 +70,10 @@ public class PanelHome : MonoBehaviour {
 		Lean.Touch.LeanTouch.OnFingerTap += FingerTap;
 	}
 
+	void OnDestroy () {
+		Lean.Touch.LeanTouch.OnFingerTap -= FingerTap;
+	}
+
 	private void onButtonDown(tk2dUIItem item){
 		int currentPage = int.Parse (item.gameObject.name.Replace ("b", string.Empty));
 

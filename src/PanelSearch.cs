@@ -70,8 +70,8 @@ public class PanelSearch : MonoBehaviour {
         string[] titles=nodeKV["title"].ToString().Split('_');
         int topTitleLen=0;
         // Promoted chips go first and carry a dot; their name is their 1-based index into
-        // listClick. If parsing fails, the counters reset so the plain titles lay out from the
-        // first row. Chips already created stay in place.
+        // listClick. If parsing fails, the chips already created are removed and the counters
+        // reset so the plain titles lay out from the first row.
         string jsonTop=ADControl.getInstance().SearchJson;
         if(!jsonTop.Equals(string.Empty)){
             try{
@@ -107,6 +107,9 @@ public class PanelSearch : MonoBehaviour {
             }
             catch(System.Exception e){
                 Debug.Log(e);
+                for(int i=1;i<=topTitleLen;i++){
+                    Destroy(hint.transform.Find(i.ToString()).gameObject);
+                }
                 topTitleLen=0;
                 num=1;
                 pos=0;

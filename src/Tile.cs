@@ -20,6 +20,7 @@ public class Tile : MonoBehaviour {
 	public string videoID;
 	public string name;
 	private string shareUrl;
+	private string titleStr;
 	public string id = string.Empty;
 
 	public int durationT;
@@ -35,6 +36,7 @@ public class Tile : MonoBehaviour {
 		setButton (buttonType);
 		setTitle (titleS);
 		this.id = id;
+		this.titleStr = titleS;
 		this.name = name;
 		this.iconUrl = iconUrl;
 		this.type = type;
@@ -146,16 +148,16 @@ public class Tile : MonoBehaviour {
 			}
 		}
 
-		string reStr = "{\"title\":" + "\"" + title.GetComponent<TextMeshPro> ().text + "\"" +
+		string reStr = "{\"title\":" + "\"" + VideoInfo.escape (titleStr) + "\"" +
 						",\"duration\":" + "\"" + durationT + "\"" +
-						",\"iconUrl\":" + "\"" + iconUrl + "\"" +	
-						",\"videoID\":" + "\"" + videoID + "\"" +
-						",\"iconName\":" + "\"" + name + "\"" +
-						",\"local\":" + "\"" + "/icon/" + name + ".png\"" +
-						",\"id\":" + "\"" + id + "\"" +
+						",\"iconUrl\":" + "\"" + VideoInfo.escape (iconUrl) + "\"" +	
+						",\"videoID\":" + "\"" + VideoInfo.escape (videoID) + "\"" +
+						",\"iconName\":" + "\"" + VideoInfo.escape (name) + "\"" +
+						",\"local\":" + "\"" + "/icon/" + VideoInfo.escape (name) + ".png\"" +
+						",\"id\":" + "\"" + VideoInfo.escape (id) + "\"" +
 						",\"favourite\":" + "\"" + favouriteStr + "\"" +
 						",\"downloadshow\":" + "\"" + downloadStr + "\"" +
-						",\"shareUrl\":" + "\"" + shareUrl + "\"" +
+						",\"shareUrl\":" + "\"" + VideoInfo.escape (shareUrl) + "\"" +
 						"}";
 		return reStr;
 	}

@@ -12,8 +12,14 @@ public struct VideoInfo
 	public  string  extra;
 	public  string  shareUrl;
 	/// <summary>
-	/// Builds JSON by concatenation with no escaping, so quotes or backslashes in the fields
-	/// produce invalid JSON.
+	/// Escapes backslashes and quotes for a JSON string value.
+	/// </summary>
+	public static string escape(string s)
+	{
+		return s == null ? s : s.Replace("\\", "\\\\").Replace("\"", "\\\"");
+	}
+	/// <summary>
+	/// Builds JSON by concatenation, each field escaped.
 	/// </summary>
 	public string toJson()
 	{
@@ -48,9 +54,9 @@ public struct VideoInfo
 				}
 			}
 		}
-		string newData="{\"title\":\""+title+"\",\"duration\":\""+duration+"\",\"iconUrl\":\""+iconUrl
-				+"\",\"videoID\":\""+videoUrl+"\",\"iconName\":\""+iconName+"\",\"local\":\""+"/icon/"+iconName+".png"
-					+"\",\"id\":\""+id+"\",\"favourite\":\""+favour+"\",\"downloadshow\":\""+condis+"\",\"shareUrl\":\""+shareUrl+"\"}";
+		string newData="{\"title\":\""+escape(title)+"\",\"duration\":\""+escape(duration)+"\",\"iconUrl\":\""+escape(iconUrl)
+				+"\",\"videoID\":\""+escape(videoUrl)+"\",\"iconName\":\""+escape(iconName)+"\",\"local\":\""+"/icon/"+escape(iconName)+".png"
+					+"\",\"id\":\""+escape(id)+"\",\"favourite\":\""+favour+"\",\"downloadshow\":\""+condis+"\",\"shareUrl\":\""+escape(shareUrl)+"\"}";
 		return newData;
 	}
 }

@@ -65,11 +65,12 @@ public class PageTests
     public void TappingATilePlaysFiveVideosTappedFirst_WithFavouriteAndDownloadFlags()
     {
         var app = new App();
+        app.Catalogue(doc => doc["set"][1]["title"] = "两只\"老虎\\");
         string output = app.Run(App.Start + "send onFavourite v02,1\nsend onDownloadShow v02,1\nsend onDownloadSuccess v02\ntap home/page1/content/v02\n");
         JObject[] list = Assert.Single(App.Plays(output));
         Assert.Equal(5, list.Select(v => (string)v["id"]).Distinct().Count());
         Assert.Equal("v02", (string)list[0]["id"]);
-        Assert.Equal("两只老虎", (string)list[0]["title"]);
+        Assert.Equal("两只\"老虎\\", (string)list[0]["title"]);
         Assert.Equal("/icon/icon_v02.png", (string)list[0]["local"]);
         Assert.Equal(("1", "1"), ((string)list[0]["favourite"], (string)list[0]["downloadshow"]));
         Assert.All(list.Skip(1), v => Assert.Equal(("0", "0"), ((string)v["favourite"], (string)v["downloadshow"])));
@@ -116,18 +117,22 @@ public class PageTests
     public void Page3FollowsFavouriteMessages_DeletesInDeleteMode_PlaysAll_ShowsEmptyState()
     {
         var app = new App();
+        app.Catalogue(doc => doc["set"][6]["title"] = "找\"朋友\\找呀找呀找朋友");
         var output = app.Run(App.Start + "tap home/up/b3\nwait 1\nshow\nsend onFavourite v03,1\nsend onFavourite v05,1\nsend onFavourite v07,1\nsend onFavourite v05,0\nshow\n"
             + "tap home/page3/down_p3/buttonDel\nwait 1\nshow\ntap home/page3/content/tile(Clone)\nwait 1\nshow\ntap home/page3/down_p3/buttonDel\nwait 1\ntap home/page3/down_p3/buttonPlay\nwait 1\n"
-            + "send onFavourite v07,0\nshow\n");
+            + "send onFavourite v07,0\nshow\nsend onFavourite v09,1\ntap home/page3/down_p3/buttonDel\nwait 1\ntap home/page3/content/tile(Clone)\nwait 1\nshow\nsend onFavourite v11,1\nshow\n");
         var screens = App.Screens(output);
         Assert.Contains(screens[0], l => l.StartsWith("home/page3/down2_p3 "));
         Assert.Equal(2, App.Under(screens[1], "home/page3/content/tile(Clone) ").Length);
         Assert.Equal(2, App.Under(screens[2], "home/page3/content/tile(Clone)/del ").Length);
         Assert.Single(App.Under(screens[3], "home/page3/content/tile(Clone) "));
         var played = Assert.Single(App.Plays(output));
-        Assert.Equal("v07", (string)Assert.Single(played)["id"]);
+        Assert.Equal(("v07", "找\"朋友\\找呀找呀找朋友"), ((string)Assert.Single(played)["id"], (string)played[0]["title"]));
         Assert.Empty(App.Under(screens[4], "home/page3/content/tile(Clone) "));
         Assert.Contains(screens[4], l => l.StartsWith("home/page3/down2_p3 "));
+        Assert.Contains(screens[5], l => l.StartsWith("home/page3/down2_p3 "));
+        Assert.Single(App.Under(screens[6], "home/page3/content/tile(Clone) "));
+        Assert.Empty(App.Under(screens[6], "home/page3/content/tile(Clone)/del "));
     }
 
     [Fact]
@@ -136,11 +141,13 @@ public class PageTests
         var app = new App();
         var screens = App.Screens(app.Run(App.Start + "tap home/up/b4\nwait 1\nsend onDownloadShow v04,1\nsend onDownloadShow v06,1\nsend onDownloadShow v08,1\nsend onDownloadSuccess v04\nsend onDownloadSuccess v02\nshow\n"
             + "send onDownloadSuccess v06\nsend onDownloadSuccess v08\nshow\ntap home/page4/down_p4/buttonDel\nwait 1\ntap home/page4/content/tile(Clone)\nwait 1\nshow\n"
-            + "tap home/page4/down_p4/buttonDelAll\nwait 1.5\nshow\n"));
+            + "tap home/page4/down_p4/buttonDelAll\nwait 1.5\nshow\nsend onDownloadShow v10,1\nsend onDownloadSuccess v10\ntap home/page4/content/tile(Clone)\nwait 1\nshow\n"));
         Assert.Single(App.Under(screens[0], "home/page4/content/tile(Clone) "));
         Assert.Equal(3, App.Under(screens[1], "home/page4/content/tile(Clone) ").Length);
         Assert.Equal(2, App.Under(screens[2], "home/page4/content/tile(Clone) ").Length);
         Assert.Empty(App.Under(screens[3], "home/page4/content/tile(Clone) "));
         Assert.Contains(screens[3], l => l.StartsWith("home/page4/down2_p4 "));
+        Assert.Empty(App.Under(screens[4], "home/page4/content/tile(Clone) "));
+        Assert.Contains(screens[4], l => l.StartsWith("home/page4/down2_p4 "));
     }
 }

@@ -91,19 +91,25 @@ public class ADControlRuleTests
     }
 
     [Fact]
-    public void NativeRequestsFailWithAdsOff_AndTheStateResets()
+    public void NativeRequestsFailWithAdsOff_TheStateResets_ACoverReplacesTheListener()
     {
         Assert.NotNull(Engine.AD);
         var exit = new List<ADSTATE>();
         var inter = new List<ADSTATE>();
+        var covers = new List<ADSTATE>();
         ADControl.nativeDelegate cb = (s, nibs) => exit.Add(s);
         ADControl.nativeDelegateInter cbi = (s, nibs, stamp) => inter.Add(s);
+        ADControl.nativeDelegate cover = (s, nibs) => covers.Add(s);
+        ADControl.nativeDelegateInter coverInter = (s, nibs, stamp) => covers.Add(s);
         ADControl.getInstance().showNativeDelegate(cb, false);
         ADControl.getInstance().showNativeDelegateInter(cbi, false);
-        ADControl.getInstance().closeNativeDelegate(cb);
-        ADControl.getInstance().closeNativeDelegateInter(cbi);
-        Assert.Equal(new[] { ADSTATE.LOADING, ADSTATE.FAILED }, exit);
-        Assert.Equal(new[] { ADSTATE.LOADING, ADSTATE.FAILED }, inter);
+        ADControl.getInstance().showNativeDelegate(cover, true);
+        ADControl.getInstance().showNativeDelegateInter(coverInter, true);
+        ADControl.getInstance().closeNativeDelegate(cover);
+        ADControl.getInstance().closeNativeDelegateInter(coverInter);
+        Assert.Equal(new[] { ADSTATE.LOADING, ADSTATE.FAILED, ADSTATE.ABANDON }, exit);
+        Assert.Equal(new[] { ADSTATE.LOADING, ADSTATE.FAILED, ADSTATE.ABANDON }, inter);
+        Assert.Equal(new[] { ADSTATE.LOADING, ADSTATE.FAILED, ADSTATE.LOADING, ADSTATE.FAILED }, covers);
         Assert.Equal(("none", "none"), (ADControl.getInstance().NativeState, ADControl.getInstance().NativeStateInter));
 
         ADControl.getInstance().Natives.Add(new NativeInfoBlock { index = 3 });
@@ -134,8 +140,8 @@ public class ADControlRuleTests
         ADControl.getInstance().closeBannerDelegate(b);
         ADControl.getInstance().closeBannerDelegate(c);
         ADControl.getInstance().BannerHeight = 0;
-        Assert.Equal(new[] { (ADSTATE.CLOSE, 0f), (ADSTATE.ABANDON, 0f), (ADSTATE.SHOW, 1f) }, first);
-        Assert.Equal(new[] { (ADSTATE.SHOW, 1f), (ADSTATE.ABANDON, 0f), (ADSTATE.FAILED, 0f) }, second);
+        Assert.Equal(new[] { (ADSTATE.CLOSE, 0f), (ADSTATE.ABANDON, 0f) }, first);
+        Assert.Equal(new[] { (ADSTATE.SHOW, 1f), (ADSTATE.ABANDON, 0f) }, second);
         Assert.Equal(new[] { ADSTATE.FAILED }, third);
     }
 
