@@ -93,7 +93,7 @@ public class MainJson{
 				str = localJson;
 			}
 			MyJson.JsonNode_Object n = (MyJson.Parse (str) as MyJson.JsonNode_Object);
-			IDictionary<string, MyJson.IJsonNode> dict = (n).asDict ();
+			IDictionary<string, MyJson.IJsonNode> dict = n.asDict ();
 			return dict ["qq"].ToString ();
 		} 
 		return null;
@@ -364,7 +364,7 @@ public class MainJson{
 		}
 		//获取版本..
 		MyJson.JsonNode_Object n = (MyJson.Parse (str) as MyJson.JsonNode_Object);
-		IDictionary<string, MyJson.IJsonNode> dict = (n).asDict ();
+		IDictionary<string, MyJson.IJsonNode> dict = n.asDict ();
 		localVersion = dict["version"].ToString();
 		dict.Clear ();
 		dict = null;
@@ -384,7 +384,7 @@ public class MainJson{
 	private void OnJsonDownloaded(string str,string transactionId){
 		//线上的版本是多少
 		MyJson.JsonNode_Object n = (MyJson.Parse (str) as MyJson.JsonNode_Object);
-		IDictionary<string, MyJson.IJsonNode> dict = (n).asDict ();
+		IDictionary<string, MyJson.IJsonNode> dict = n.asDict ();
 		string version = dict["version"].ToString();
 		
 		if (int.Parse(version) > int.Parse(localVersion)) {// > local
@@ -427,7 +427,7 @@ public class MainJson{
 		videoList.Clear ();
 
 		MyJson.JsonNode_Object n = (MyJson.Parse (str) as MyJson.JsonNode_Object);
-		IDictionary<string, MyJson.IJsonNode> dict = (n).asDict ();
+		IDictionary<string, MyJson.IJsonNode> dict = n.asDict ();
 
 		IList<MyJson.IJsonNode> plist = n["set"].AsList();
 		for(int i = 1; i <= plist.Count; i++){

@@ -30,7 +30,7 @@ public class Page1 : MonoBehaviour
 		private void fetchData ()
 		{
 				GetComponent<tk2dUIScrollableArea> ().VisibleAreaLength /= UIadaptation.ScreenScale_Base9_16;
-				MainJson.getInstance ().Callback += new MainJson.callback (onJsonCallBack);
+				MainJson.getInstance ().Callback += onJsonCallBack;
 				MainJson.getInstance ().GetJson ();
 
 				//loading anim
@@ -43,7 +43,7 @@ public class Page1 : MonoBehaviour
 
 		private void OnDestroy ()
 		{
-				MainJson.getInstance ().Callback -= new MainJson.callback (onJsonCallBack);
+				MainJson.getInstance ().Callback -= onJsonCallBack;
 		}
 
 		private void clearData (bool unloadUnusedAssets)
@@ -75,8 +75,8 @@ public class Page1 : MonoBehaviour
 				for (int i = currentMaxNum + 1; i <= currentMaxNum + tileMaxNum; i++) {
 
 						string id = currentList [i - 1];
-						GameObject TileObject = Instantiate (tileInstantiate) as GameObject;
-						TileObject.gameObject.name = id;
+						GameObject TileObject = Instantiate (tileInstantiate);
+						TileObject.name = id;
 						TileObject.transform.parent = GetComponent<tk2dUIScrollableArea> ().contentContainer.transform;
 						// Tiles stack downward from y = 3.7 with a step of 7.968 (tile plus gap),
 						// so the third tile sits at 3.7 - 2 * 7.968 = -12.236.
@@ -84,7 +84,7 @@ public class Page1 : MonoBehaviour
 						TileObject.transform.localScale = new Vector3 (1.1f, 1.1f, 1);
 						TileObject.GetComponent<tk2dUITweenItem> ().onDownScale = TileObject.transform.localScale * 1.1f;
 						TileObject.GetComponent<Tile> ().set (MainJson.getInstance ().GetList () [id], "page1");
-						TileObject.GetComponent<tk2dUIItem> ().OnClickUIItem += new System.Action<tk2dUIItem> (onClickTile);
+						TileObject.GetComponent<tk2dUIItem> ().OnClickUIItem += onClickTile;
 						listTile.Add (TileObject);
 				}
 				currentMaxNum += tileMaxNum;
@@ -150,14 +150,14 @@ public class Page1 : MonoBehaviour
 								currentMaxNum++;
 
 								string id = currentList [i - 1];
-								GameObject TileObject = Instantiate (tileInstantiate) as GameObject;
-								TileObject.gameObject.name = id;
+								GameObject TileObject = Instantiate (tileInstantiate);
+								TileObject.name = id;
 								TileObject.transform.parent = GetComponent<tk2dUIScrollableArea> ().contentContainer.transform;
 								TileObject.transform.localPosition = new Vector3 (0f, 3.7f - (i - 1) * (tileHeight + detailHeight), -0.5f);
 								TileObject.transform.localScale = new Vector3 (1.1f, 1.1f, 1);
 								TileObject.GetComponent<tk2dUITweenItem> ().onDownScale = TileObject.transform.localScale * 1.1f;
 								TileObject.GetComponent<Tile> ().set (MainJson.getInstance ().GetList () [id], "page1");
-								TileObject.GetComponent<tk2dUIItem> ().OnClickUIItem += new System.Action<tk2dUIItem> (onClickTile);
+								TileObject.GetComponent<tk2dUIItem> ().OnClickUIItem += onClickTile;
 								listTile.Add (TileObject);
 						}
 						GetComponent<tk2dUIScrollableArea> ().ContentLength = currentMaxNum * tileHeight + (currentMaxNum + 1) * detailHeight + 0.3f;

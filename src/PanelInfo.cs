@@ -138,10 +138,10 @@ public class PanelInfo : MonoBehaviour {
         }
         else{
             if(sex.Equals("boy")){
-                circle.transform.localPosition=panelAge.transform.Find("block/buttonBoy").transform.localPosition;
+                circle.transform.localPosition=panelAge.transform.Find("block/buttonBoy").localPosition;
             }
             else{
-                circle.transform.localPosition=panelAge.transform.Find("block/buttonGirl").transform.localPosition;
+                circle.transform.localPosition=panelAge.transform.Find("block/buttonGirl").localPosition;
             }
             circle.SetActive(true);
         }
@@ -149,7 +149,7 @@ public class PanelInfo : MonoBehaviour {
             circle2.SetActive(false);
         }
         else{
-            circle2.transform.localPosition=panelAge.transform.Find("block/age"+age).transform.localPosition;
+            circle2.transform.localPosition=panelAge.transform.Find("block/age"+age).localPosition;
             circle2.SetActive(true);
         }
     }
@@ -296,8 +296,8 @@ public class PanelInfo : MonoBehaviour {
     private void setGamecenter(){
         if(!ADControl.getInstance().Gamecenter.Equals("1")){
             panelItem.transform.Find("block/line2").gameObject.SetActive(false);
-            panelItem.transform.Find("block/line3").gameObject.transform.localPosition=new Vector3(0.39f,-1.65f,0f);
-            panelItem.transform.Find("block/line4").gameObject.transform.localPosition=new Vector3(0.39f,-3.36f,0f);
+            panelItem.transform.Find("block/line3").localPosition=new Vector3(0.39f,-1.65f,0f);
+            panelItem.transform.Find("block/line4").localPosition=new Vector3(0.39f,-3.36f,0f);
         }
     }
 }

@@ -93,7 +93,7 @@ public class PanelSearch : MonoBehaviour {
                         pos=0;
                     }
                     tempButton.transform.Find("dot").gameObject.SetActive(true);
-                    tempButton.transform.Find("dot").transform.localPosition=new Vector3(((160f+str.Length*55f)/100f)-0.15f,0.45f,0);
+                    tempButton.transform.Find("dot").localPosition=new Vector3(((160f+str.Length*55f)/100f)-0.15f,0.45f,0);
                     tempButton.name=i.ToString();
                     tempButton.transform.localPosition=new Vector3(-4.76f+pos,6.51f-(num-1)*1.26f,0.00f);
                     tempButton.transform.Find("title").GetComponent<TextMeshPro>().text=str;

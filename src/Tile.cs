@@ -44,8 +44,8 @@ public class Tile : MonoBehaviour {
 		this.shareUrl = shareUrl;
 
 		durationT = int.Parse (durationS);
-		int m = (int)durationT / 60;
-		int s = (int)durationT % 60;
+		int m = durationT / 60;
+		int s = durationT % 60;
 
 		duration.GetComponent<TextMeshPro> ().text = m + ":" + s.ToString ("d2");
 	}
