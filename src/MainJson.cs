@@ -189,15 +189,12 @@ public class MainJson{
 		List<string> l = getRandomID (id, 5);
 		if (l != null && l.Count > 0) {
 			string s = string.Empty;
-			string ss = string.Empty;
 			
 			for (int i = 1; i <= l.Count; i++) {
 				if(i == 1){
-					ss = videoList[l[i-1]].toJson();
-					s = "\"playlist\":[" + ss;
+					s = "\"playlist\":[" + videoList[l[i-1]].toJson();
 				}else{
-					string n = videoList[l[i-1]].toJson();
-					s = s + "," + n;
+					s = s + "," + videoList[l[i-1]].toJson();
 				}
 			}
 			s = "{" + s + "]}";

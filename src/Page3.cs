@@ -149,15 +149,12 @@ public class Page3 : MonoBehaviour {
 	private void onButtonPlay(tk2dUIItem item){
 		if (listTile.Count > 0) {
 			string json = string.Empty;
-			string item0 = string.Empty;
 
 			for (int i = 1; i <= listTile.Count; i++) {
 				if (i == 1) {
-					item0 = listTile [i - 1].GetComponent<Tile> ().toJson ();
-					json = "\"playlist\":[" + item0;
+					json = "\"playlist\":[" + listTile [i - 1].GetComponent<Tile> ().toJson ();
 				} else {
-					string item2 = listTile [i - 1].GetComponent<Tile> ().toJson ();
-					json = json + "," + item2;
+					json = json + "," + listTile [i - 1].GetComponent<Tile> ().toJson ();
 				}
 			}
 

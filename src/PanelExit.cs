@@ -293,13 +293,11 @@ public class PanelExit : MonoBehaviour
 
         ADControl.getInstance().refleshNative();
 
-        string id = vi.id;
-
         // The callback runs at most once, since it is cleared right after.
         if (PanelCloseCallBack != null)
         {
             // The result carries the chosen video's id after "image".
-            PanelCloseCallBack("image"+id);
+            PanelCloseCallBack("image"+vi.id);
         }
         PanelCloseCallBack = null;
     }

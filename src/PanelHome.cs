@@ -143,7 +143,7 @@ public class PanelHome : MonoBehaviour {
 
 				string id = paras.Replace("image",string.Empty);
 
-				string json = MainJson.getInstance().getRandomJson("" + id,5);
+				string json = MainJson.getInstance().getRandomJson(id,5);
 				ADControl.getInstance().playVideo(json);
 			}
 		});

@@ -148,7 +148,7 @@ public class Tile : MonoBehaviour {
 			}
 		}
 
-		string reStr = "{\"title\":" + "\"" + VideoInfo.escape (titleStr) + "\"" +
+		return "{\"title\":" + "\"" + VideoInfo.escape (titleStr) + "\"" +
 						",\"duration\":" + "\"" + durationT + "\"" +
 						",\"iconUrl\":" + "\"" + VideoInfo.escape (iconUrl) + "\"" +	
 						",\"videoID\":" + "\"" + VideoInfo.escape (videoID) + "\"" +
@@ -159,7 +159,6 @@ public class Tile : MonoBehaviour {
 						",\"downloadshow\":" + "\"" + downloadStr + "\"" +
 						",\"shareUrl\":" + "\"" + VideoInfo.escape (shareUrl) + "\"" +
 						"}";
-		return reStr;
 	}
 
 	public string getID(){

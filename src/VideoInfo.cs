@@ -54,9 +54,8 @@ public struct VideoInfo
 				}
 			}
 		}
-		string newData="{\"title\":\""+escape(title)+"\",\"duration\":\""+escape(duration)+"\",\"iconUrl\":\""+escape(iconUrl)
+		return "{\"title\":\""+escape(title)+"\",\"duration\":\""+escape(duration)+"\",\"iconUrl\":\""+escape(iconUrl)
 				+"\",\"videoID\":\""+escape(videoUrl)+"\",\"iconName\":\""+escape(iconName)+"\",\"local\":\""+"/icon/"+escape(iconName)+".png"
 					+"\",\"id\":\""+escape(id)+"\",\"favourite\":\""+favour+"\",\"downloadshow\":\""+condis+"\",\"shareUrl\":\""+escape(shareUrl)+"\"}";
-		return newData;
 	}
 }
