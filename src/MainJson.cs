@@ -186,7 +186,7 @@ public class MainJson{
 	}
 	
 	public string getRandomJson(string id, int num){
-		List<string> l = getRandomID (id, 5);
+		List<string> l = getRandomID (id, num);
 		if (l != null && l.Count > 0) {
 			string s = string.Empty;
 			
