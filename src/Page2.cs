@@ -92,10 +92,10 @@ public class Page2 : MonoBehaviour
 
                 json = jsonData;
                 float height = 4.8f;
-                float tileHeight = 4.41f;
+                float tileWidth = 4.41f;
                 float paddingHeight = 0.2f;
-                float tileWidth = 0.3f;
-                tileBlockLength = tileHeight + tileWidth;
+                float paddingWidth = 0.3f;
+                tileBlockLength = tileWidth + paddingWidth;
 
 
 
@@ -131,7 +131,7 @@ public class Page2 : MonoBehaviour
                             tempTile.transform.localScale = new Vector3(0.5f, 0.5f, 1);
                             tempTile.GetComponent<tk2dUITweenItem>().onDownScale = tempTile.transform.localScale * 1.1f;
                             tempTile.GetComponent<tk2dUITweenItem>().onUpScale = tempTile.transform.localScale;
-                            tempTile.transform.localPosition = new Vector3(-2.49f + (j - 1) * (tileHeight + tileWidth), -0.4f, 0);
+                            tempTile.transform.localPosition = new Vector3(-2.49f + (j - 1) * (tileWidth + paddingWidth), -0.4f, 0);
                             // A tile ID that is not in MainJson's list throws here and stops the
                             // rest of the build.
                             tempTile.GetComponent<Tile>().set(MainJson.getInstance().GetList()[tileID], "page2");
@@ -144,13 +144,13 @@ public class Page2 : MonoBehaviour
                             // The content length covers every tile after the first, plus one fewer
                             // gap than that. With 4 tiles this is 3 * 4.41 + 2 * 0.3 = 13.83. Rows
                             // with fewer than 3 tiles get no snap handler and cannot scroll.
-                            tempClass.GetComponent<tk2dUIScrollableArea>().ContentLength = ((tilesSplit.Length - 1) * tileHeight) + ((tilesSplit.Length - 2) * tileWidth);
+                            tempClass.GetComponent<tk2dUIScrollableArea>().ContentLength = ((tilesSplit.Length - 1) * tileWidth) + ((tilesSplit.Length - 2) * paddingWidth);
                         }
                         else
                         {
                             tempClass.GetComponent<tk2dUIScrollableArea>().ContentLength = 0;
                         }
-                        tempClass.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = tileHeight;
+                        tempClass.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = tileWidth;
                     }
                     else
                     {
@@ -197,9 +197,9 @@ public class Page2 : MonoBehaviour
         if (ads == ADSTATE.SHOW && !this.adTimeStamp.Equals(adTimeStamp))
         {
             float height = 4.8f;
-            float tileHeight = 4.41f;
+            float tileWidth = 4.41f;
             float paddingHeight = 0.2f;
-            float tileWidth = 0.3f;
+            float paddingWidth = 0.3f;
 
             Transform tempTransform = adClass.GetComponent<tk2dUIScrollableArea>().contentContainer.transform;
             if (tempTransform.childCount > 0)
@@ -223,7 +223,7 @@ public class Page2 : MonoBehaviour
                     tempTile.transform.localScale = new Vector3(0.5f, 0.5f, 1);
                     tempTile.GetComponent<tk2dUITweenItem>().onDownScale = tempTile.transform.localScale * 1.1f;
                     tempTile.GetComponent<tk2dUITweenItem>().onUpScale = tempTile.transform.localScale;
-                    tempTile.transform.localPosition = new Vector3(-2.49f + (i - 1) * (tileHeight + tileWidth), -0.4f, 0);
+                    tempTile.transform.localPosition = new Vector3(-2.49f + (i - 1) * (tileWidth + paddingWidth), -0.4f, 0);
                     tempTile.GetComponent<Tile>().set(nibs[i - 1].title, nibs[i - 1].index, nibs[i - 1].image, "ad");
                     tempTile.GetComponent<tk2dUIItem>().OnClickUIItem += onClickTile;
                 }
@@ -235,13 +235,13 @@ public class Page2 : MonoBehaviour
                     // The ad row uses the same length formula as a category row, but snapping
                     // starts at 2 tiles rather than 3. With exactly 2 tiles this gives 4.41 + 0 *
                     // 0.3 = 4.41.
-                    adClass.GetComponent<tk2dUIScrollableArea>().ContentLength = ((nibs.Count - 1) * tileHeight) + ((nibs.Count - 2) * tileWidth);
+                    adClass.GetComponent<tk2dUIScrollableArea>().ContentLength = ((nibs.Count - 1) * tileWidth) + ((nibs.Count - 2) * paddingWidth);
                 }
                 else
                 {
                     adClass.GetComponent<tk2dUIScrollableArea>().ContentLength = 0;
                 }
-                adClass.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = tileHeight;
+                adClass.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = tileWidth;
                 adClass.SetActive(true);
                 // While ads are shown, the ad row counts as one extra row in the page length.
                 GetComponent<tk2dUIScrollableArea>().ContentLength = ((listClass.Count + 1) * height) + ((listClass.Count + 1 + 2) * paddingHeight);
@@ -356,11 +356,11 @@ public class Page2 : MonoBehaviour
         }
         else
         {
-            string adID = item.gameObject.GetComponent<Tile>().getID();
+            string id = item.gameObject.GetComponent<Tile>().getID();
 
             // The 5 is passed with the tile ID to build the play request.
-            string randomJSON = MainJson.getInstance().getRandomJson(adID, 5);
-            ADControl.getInstance().playVideo(randomJSON);
+            string playlist = MainJson.getInstance().getRandomJson(id, 5);
+            ADControl.getInstance().playVideo(playlist);
         }
     }
 

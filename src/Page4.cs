@@ -60,8 +60,8 @@ public class Page4 : MonoBehaviour {
 
 				json = jsonData;
 
-				float y = 3.44f;
-				float scaleY = 0.3f;
+				float tileHeight = 3.44f;
+				float paddingHeight = 0.3f;
 
 				string playlist = PlayerPrefs.GetString (Exchange.PlayerPrefs_page4_playlist, string.Empty);
 
@@ -74,19 +74,19 @@ public class Page4 : MonoBehaviour {
 					down.SetActive (true);
 					down2.SetActive (false);
 
-					string[] _name = playlist.Split ('_');
+					string[] ids = playlist.Split ('_');
 
-					for (int i = 1; i <= _name.Length; i++) {
+					for (int i = 1; i <= ids.Length; i++) {
 
-						string id = _name [i - 1];
+						string id = ids [i - 1];
 
 						GameObject o = Instantiate (tileInstantiate);
 						o.transform.parent = GetComponent<tk2dUIScrollableArea> ().contentContainer.transform;
 
 						if (i % 2 == 0) {
-							o.transform.localPosition = new Vector3 (2.5f, 5.57f - (i - 1 - i / 2) * (y + scaleY), -0.5f);
+							o.transform.localPosition = new Vector3 (2.5f, 5.57f - (i - 1 - i / 2) * (tileHeight + paddingHeight), -0.5f);
 						} else {
-							o.transform.localPosition = new Vector3 (-2.5f, 5.57f - (i - 1 - i / 2) * (y + scaleY), -0.5f);
+							o.transform.localPosition = new Vector3 (-2.5f, 5.57f - (i - 1 - i / 2) * (tileHeight + paddingHeight), -0.5f);
 						}
 
 						o.transform.localScale = new Vector3 (0.5f, 0.5f, 1f);
@@ -105,7 +105,7 @@ public class Page4 : MonoBehaviour {
 						listTile.Add (o);
 					}
 
-					GetComponent<tk2dUIScrollableArea> ().ContentLength = (_name.Length / 2 + _name.Length % 2) * y + (_name.Length / 2 + _name.Length % 2 + 2) * scaleY;
+					GetComponent<tk2dUIScrollableArea> ().ContentLength = (ids.Length / 2 + ids.Length % 2) * tileHeight + (ids.Length / 2 + ids.Length % 2 + 2) * paddingHeight;
 				}
 			}
 		}
@@ -177,8 +177,8 @@ public class Page4 : MonoBehaviour {
 			MainJson.getInstance ().refleshDownloadShow (id, false);
 
 			//刷新列表
-			float y = 3.44f;
-			float scaleY = 0.3f;
+			float tileHeight = 3.44f;
+			float paddingHeight = 0.3f;
 
 			GetComponent<tk2dUIScrollableArea> ().ContentLength = 0;
 
@@ -192,13 +192,13 @@ public class Page4 : MonoBehaviour {
 					o.transform.parent = GetComponent<tk2dUIScrollableArea> ().contentContainer.transform;
 
 					if (i % 2 == 0) {
-						o.transform.localPosition = new Vector3 (2.5f, 5.57f - (i - 1 - i / 2) * (y + scaleY), -0.5f);
+						o.transform.localPosition = new Vector3 (2.5f, 5.57f - (i - 1 - i / 2) * (tileHeight + paddingHeight), -0.5f);
 					} else {
-						o.transform.localPosition = new Vector3 (-2.5f, 5.57f - (i - 1 - i / 2) * (y + scaleY), -0.5f);
+						o.transform.localPosition = new Vector3 (-2.5f, 5.57f - (i - 1 - i / 2) * (tileHeight + paddingHeight), -0.5f);
 					}
 				}
 
-				GetComponent<tk2dUIScrollableArea> ().ContentLength = (listTile.Count / 2 + listTile.Count % 2) * y + (listTile.Count / 2 + listTile.Count % 2 + 2) * scaleY;
+				GetComponent<tk2dUIScrollableArea> ().ContentLength = (listTile.Count / 2 + listTile.Count % 2) * tileHeight + (listTile.Count / 2 + listTile.Count % 2 + 2) * paddingHeight;
 			} else {
 				onButtonDel (buttonDelete.GetComponent<tk2dUIItem> ());
 				down.SetActive (false);
@@ -212,7 +212,7 @@ public class Page4 : MonoBehaviour {
 		}
 	}
 
-	private void onChangeDownloadshow(string id, bool favourite){
+	private void onChangeDownloadshow(string id, bool show){
 		clearData ();
 
 		json = string.Empty;

@@ -75,13 +75,13 @@ public class PanelSearch : MonoBehaviour {
         string jsonTop=ADControl.getInstance().SearchJson;
         if(!jsonTop.Equals(string.Empty)){
             try{
-                MyJson.JsonNode_Object jsonObj2=MyJson.Parse(jsonTop) as MyJson.JsonNode_Object;
-                var nodeList=jsonObj2["titles"].AsList();
+                MyJson.JsonNode_Object jsonTopObj=MyJson.Parse(jsonTop) as MyJson.JsonNode_Object;
+                var nodeList=jsonTopObj["titles"].AsList();
                 for(int i=1;i<=nodeList.Count;i++){
-                    MyJson.JsonNode_Object jsonObj3=nodeList[i-1] as MyJson.JsonNode_Object;
+                    MyJson.JsonNode_Object titleObj=nodeList[i-1] as MyJson.JsonNode_Object;
 
-                    string str=jsonObj3["title"].ToString();
-                    listClick.Add(jsonObj3["click"].ToString());
+                    string str=titleObj["title"].ToString();
+                    listClick.Add(titleObj["click"].ToString());
 
                     GameObject tempButton=Instantiate(buttonInstantiate);
                     tempButton.transform.parent=hint.transform;
@@ -183,8 +183,8 @@ public class PanelSearch : MonoBehaviour {
     private void createTile(string str){
         GetComponent<tk2dUIScrollableArea>().ContentLength=0f;
         
-        float offset=3.44f;
-        float offset2=0.3f;
+        float tileHeight=3.44f;
+        float paddingHeight=0.3f;
         int number=0;
 
         Dictionary<string,VideoInfo> dict=MainJson.getInstance().GetList();
@@ -196,10 +196,10 @@ public class PanelSearch : MonoBehaviour {
                 // Odd matches go left and even matches right. number-1-number/2 is the row index,
                 // so matches 1 and 2 share row 0 and 3 and 4 share row 1.
                 if(number%2==0){
-                    tempTile.transform.localPosition=new Vector3(2.50f,downPos-(number-1-number/2)*(offset+offset2),-0.5f);
+                    tempTile.transform.localPosition=new Vector3(2.50f,downPos-(number-1-number/2)*(tileHeight+paddingHeight),-0.5f);
                 }
                 else{
-                    tempTile.transform.localPosition=new Vector3(-2.50f,downPos-(number-1-number/2)*(offset+offset2),-0.5f);
+                    tempTile.transform.localPosition=new Vector3(-2.50f,downPos-(number-1-number/2)*(tileHeight+paddingHeight),-0.5f);
                 }
                 tempTile.transform.localScale=new Vector3(0.5f,0.5f,1f);
                 tempTile.GetComponent<Tile>().set(kvp.Value,"pageSearch");
@@ -209,7 +209,7 @@ public class PanelSearch : MonoBehaviour {
         }
         // Rows are ceil(number/2), each 3.44 tall with 0.3 gaps plus two extra gaps. Visible
         // length is reset from 16.5 each time so the scale division isn't compounded.
-        GetComponent<tk2dUIScrollableArea>().ContentLength=(number/2+number%2)*offset+(number/2+number%2+2)*offset2;
+        GetComponent<tk2dUIScrollableArea>().ContentLength=(number/2+number%2)*tileHeight+(number/2+number%2+2)*paddingHeight;
         GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=16.5f;
         GetComponent<tk2dUIScrollableArea>().VisibleAreaLength-=(-4.16f-downPos);
         GetComponent<tk2dUIScrollableArea>().VisibleAreaLength/=UIadaptation.ScreenScale_Base9_16;
@@ -267,8 +267,8 @@ public class PanelSearch : MonoBehaviour {
 
     private void onClickTile(tk2dUIItem item){
         string id=item.gameObject.GetComponent<Tile>().getID();
-        string playUrl=MainJson.getInstance().getRandomJson(id,5);
-        ADControl.getInstance().playVideo(playUrl);
+        string playlist=MainJson.getInstance().getRandomJson(id,5);
+        ADControl.getInstance().playVideo(playlist);
     }
 
     /// <summary>
