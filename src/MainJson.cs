@@ -6,7 +6,7 @@ using System.IO;
 using Ucss;
 
 public class MainJson{
-	private static MainJson dj = new MainJson();
+	private static MainJson mj = new MainJson();
 	public delegate void callback(State s, string str);
 
 	public event callback Callback;
@@ -31,7 +31,7 @@ public class MainJson{
 	}
 
 	public static MainJson getInstance(){
-		return dj;
+		return mj;
 	}
 
 	public void init(){

@@ -256,8 +256,8 @@ public class Page1 : MonoBehaviour
 						return;
 				}
 				string id = item.gameObject.GetComponent<Tile> ().getID ();
-				string videoName = MainJson.getInstance ().getRandomJson (id, 5);
-				ADControl.getInstance ().playVideo (videoName);
+				string playlist = MainJson.getInstance ().getRandomJson (id, 5);
+				ADControl.getInstance ().playVideo (playlist);
 
 		}
 

@@ -16,7 +16,7 @@ public class PanelExit : MonoBehaviour
     public GameObject image;
     public GameObject cover;
 
-    private GameObject callback;
+    private GameObject previousReceiver;
     private bool isHaveNative;
     private List<NativeInfoBlock> localNibs;
     public int nativeCurrentIndex;
@@ -52,7 +52,7 @@ public class PanelExit : MonoBehaviour
     {
         // Keep the previous key receiver before taking over, because every close path restores it
         // so key input goes back to whoever had it.
-        callback = keyMonitor.getInstance().CurrentReceiver;
+        previousReceiver = keyMonitor.getInstance().CurrentReceiver;
         keyMonitor.getInstance().CurrentReceiver = this.gameObject;
     }
 
@@ -288,7 +288,7 @@ public class PanelExit : MonoBehaviour
 
         this.localNibs = null;
 
-        keyMonitor.getInstance().CurrentReceiver = this.callback;
+        keyMonitor.getInstance().CurrentReceiver = this.previousReceiver;
         ADControl.getInstance().closeNativeDelegate(onCallBack);
 
         ADControl.getInstance().refleshNative();
@@ -312,7 +312,7 @@ public class PanelExit : MonoBehaviour
 
         this.localNibs = null;
 
-        keyMonitor.getInstance().CurrentReceiver = this.callback;
+        keyMonitor.getInstance().CurrentReceiver = this.previousReceiver;
         ADControl.getInstance().closeNativeDelegate(onCallBack);
 
         ADControl.getInstance().refleshNative();
@@ -329,7 +329,7 @@ public class PanelExit : MonoBehaviour
     /// </summary>
     void onButtonQuit()
     {
-        keyMonitor.getInstance().CurrentReceiver = this.callback;
+        keyMonitor.getInstance().CurrentReceiver = this.previousReceiver;
 
         // Only types other than "tuichu" refresh the native ad on quit.
         if (!this.type.Equals("tuichu"))

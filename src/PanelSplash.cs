@@ -38,13 +38,13 @@ public class PanelSplash : MonoBehaviour {
                 return;
             }
             else if(ads==ADSTATE.FAILED){
-                float err=Time.time-StartTime;
-                if(err>=2f){
+                float passTime=Time.time-StartTime;
+                if(passTime>=2f){
                     panelMain.SendMessage("onReady");
                     Destroy(gameObject);
                 }
                 else{
-                    transform.DOLocalMoveZ(-5,2f-err).OnComplete(delegate{
+                    transform.DOLocalMoveZ(-5,2f-passTime).OnComplete(delegate{
                         panelMain.SendMessage("onReady");
                         Destroy(gameObject);
                     });

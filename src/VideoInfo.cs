@@ -24,15 +24,15 @@ public struct VideoInfo
 	public string toJson()
 	{
 		string favour = "0" ;
-		string condis = "0" ;
+		string download = "0" ;
 		string playlistdata=PlayerPrefs.GetString(Exchange.PlayerPrefs_page3_playlist, string.Empty);
 		if (!playlistdata.Equals(string.Empty))
 		{
 			// Playlists are stored as ids joined with '_'; ids containing '_' never match.
-			string[] condata = playlistdata.Split(new char[] { '_' });
-			for (int i = 1; i <= condata.Length; i++)
+			string[] favouriteIds = playlistdata.Split(new char[] { '_' });
+			for (int i = 1; i <= favouriteIds.Length; i++)
 			{
-				if (id.Equals(condata[i - 1]))
+				if (id.Equals(favouriteIds[i - 1]))
 				{
 					// "1" if the id is in the page3 playlist, otherwise "0"; downloadshow does the
 					// same for page4.
@@ -44,18 +44,18 @@ public struct VideoInfo
 		playlistdata=PlayerPrefs.GetString(Exchange.PlayerPrefs_page4_playlist, string.Empty);
 		if (!playlistdata.Equals(string.Empty))
 		{
-			string[] disdata = playlistdata.Split(new char[] { '_' });
-			for (int i = 1; i <= disdata.Length; i++)
+			string[] downloadIds = playlistdata.Split(new char[] { '_' });
+			for (int i = 1; i <= downloadIds.Length; i++)
 			{
-				if (id.Equals(disdata[i - 1]))
+				if (id.Equals(downloadIds[i - 1]))
 				{
-					condis = "1";
+					download = "1";
 					break;
 				}
 			}
 		}
 		return "{\"title\":\""+escape(title)+"\",\"duration\":\""+escape(duration)+"\",\"iconUrl\":\""+escape(iconUrl)
 				+"\",\"videoID\":\""+escape(videoUrl)+"\",\"iconName\":\""+escape(iconName)+"\",\"local\":\""+"/icon/"+escape(iconName)+".png"
-					+"\",\"id\":\""+escape(id)+"\",\"favourite\":\""+favour+"\",\"downloadshow\":\""+condis+"\",\"shareUrl\":\""+escape(shareUrl)+"\"}";
+					+"\",\"id\":\""+escape(id)+"\",\"favourite\":\""+favour+"\",\"downloadshow\":\""+download+"\",\"shareUrl\":\""+escape(shareUrl)+"\"}";
 	}
 }
