@@ -368,7 +368,7 @@ public class ItselfAudio : MonoBehaviour {
 			GamingSource.Play();
 			transform.DOScaleZ(1,GamingSource.clip.length).OnComplete(delegate{
 				playHaha();
-			});;
+			});
 		}else{
 			// If another clip is still playing, the laugh is deferred by another eight-second
 			// wait.
@@ -382,7 +382,7 @@ public class ItselfAudio : MonoBehaviour {
 		transform.DOKill();
 		transform.DOScaleZ(1,8).OnStepComplete(delegate{
 			hahaLoop();				
-		});;
+		});
 
 	}
 	public void playInGaming(bool isStart){
@@ -409,6 +409,5 @@ public class ItselfAudio : MonoBehaviour {
         {
             playHaha();
         });
-        ;
     }
 }

@@ -92,7 +92,7 @@ public class MainJson{
 			} else {
 				str = localJson;
 			}
-			MyJson.JsonNode_Object n = (MyJson.Parse (str) as MyJson.JsonNode_Object);
+			MyJson.JsonNode_Object n = MyJson.Parse (str) as MyJson.JsonNode_Object;
 			IDictionary<string, MyJson.IJsonNode> dict = n.asDict ();
 			return dict ["qq"].ToString ();
 		} 
@@ -360,7 +360,7 @@ public class MainJson{
 			str = onlineJson;
 		}
 		//获取版本..
-		MyJson.JsonNode_Object n = (MyJson.Parse (str) as MyJson.JsonNode_Object);
+		MyJson.JsonNode_Object n = MyJson.Parse (str) as MyJson.JsonNode_Object;
 		IDictionary<string, MyJson.IJsonNode> dict = n.asDict ();
 		localVersion = dict["version"].ToString();
 		dict.Clear ();
@@ -380,7 +380,7 @@ public class MainJson{
 	
 	private void OnJsonDownloaded(string str,string transactionId){
 		//线上的版本是多少
-		MyJson.JsonNode_Object n = (MyJson.Parse (str) as MyJson.JsonNode_Object);
+		MyJson.JsonNode_Object n = MyJson.Parse (str) as MyJson.JsonNode_Object;
 		IDictionary<string, MyJson.IJsonNode> dict = n.asDict ();
 		string version = dict["version"].ToString();
 		
@@ -423,7 +423,7 @@ public class MainJson{
 	private void creatList(string str){
 		videoList.Clear ();
 
-		MyJson.JsonNode_Object n = (MyJson.Parse (str) as MyJson.JsonNode_Object);
+		MyJson.JsonNode_Object n = MyJson.Parse (str) as MyJson.JsonNode_Object;
 		IDictionary<string, MyJson.IJsonNode> dict = n.asDict ();
 
 		IList<MyJson.IJsonNode> plist = n["set"].AsList();

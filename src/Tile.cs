@@ -230,10 +230,10 @@ public class Tile : MonoBehaviour {
 
 	//展现icon
 	private void loadIcon(Texture2D t){
-		(icon.GetComponent<UnityEngine.UI.RawImage>()).texture = t;
+		icon.GetComponent<UnityEngine.UI.RawImage>().texture = t;
 		icon.SetActive (true);
-		(icon.GetComponent<UnityEngine.UI.RawImage>()).CrossFadeAlpha (0, 0, true);
-		(icon.GetComponent<UnityEngine.UI.RawImage>()).CrossFadeAlpha (1,0.35f,false);
+		icon.GetComponent<UnityEngine.UI.RawImage>().CrossFadeAlpha (0, 0, true);
+		icon.GetComponent<UnityEngine.UI.RawImage>().CrossFadeAlpha (1,0.35f,false);
 		
 	}
 
